@@ -7,7 +7,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services
     /// <summary>
     /// Ties a plugin-facing layer to its project tile layer, its tile set and its owning project.
     /// </summary>
-    public interface ITileLayerAdapter : ILayer, INotifyPropertyChanged
+    public interface ITileLayerAdapter : Plugin.Interfaces.ILayer, INotifyPropertyChanged
     {
         TileLayer TileLayer { get; }
         ITiles Tiles { get; }
