@@ -63,7 +63,7 @@ namespace Rendario.Applications.Perseus.Project
             {
                 for (int row = 0; row < rows; row++)
                 {
-                    if (column < Tiles.GetLength(0) && row < Tiles.GetLength(1))
+                    if (column < Columns && row < Rows)
                     {
                         tiles[column, row] = Tiles[column, row];
                     }
