@@ -658,8 +658,8 @@ namespace Rendario.Applications.Perseus.Plugin.Services
             }
 
             /// <summary>
-            /// The entry stays in the map after the adapter is marked destroyed. A tile that was
-            /// never handed out is ignored.
+            /// The entry is removed from the map once the adapter is marked destroyed. A tile that
+            /// was never handed out is ignored.
             /// </summary>
             public void DisableTile(TileData tile)
             {
@@ -672,6 +672,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services
 
                         if (tileAdapter != null)
                             tileAdapter.TileDestroyed();
+                        tileAdapterRefs.Remove(tile);
                     }
                 }
             }

@@ -29,9 +29,8 @@ namespace Rendario.Applications.Perseus.Plugin.Services
             PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
             {
-                // The template is forwarded as sender, not this adapter, so handlers see the
-                // project object.
-                handler(sender, e);
+                // This adapter is the sender, so handlers never see the project object.
+                handler(this, e);
             }
         }
 

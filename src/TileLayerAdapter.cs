@@ -68,9 +68,9 @@ namespace Rendario.Applications.Perseus.Plugin.Services
             {
                 if (AcquisitionProgressChanged != null)
                 {
-                    // The sender is the layer, not the adapter; the event is raised even when the
-                    // progress value is null.
-                    AcquisitionProgressChanged(sender, new EventArgs<double>(TileLayer.AcquisitionProgress));
+                    // The sender is the adapter, as for the other events; the event is raised even
+                    // when the progress value is null.
+                    AcquisitionProgressChanged(this, new EventArgs<double>(TileLayer.AcquisitionProgress));
                 }
             }
         }
@@ -82,14 +82,18 @@ namespace Rendario.Applications.Perseus.Plugin.Services
 
         private void RefreshChannelDefinitions()
         {
-            // New collections are built each time, so a reference taken from ChannelDefinitions
-            // earlier will not see later changes.
-            channelDefinitions = new ObservableCollection<IChannelDefinition>();
+            // The collections are built once and then refilled, so a reference taken from
+            // ChannelDefinitions earlier sees later changes and is notified of them.
+            if (channelDefinitions == null)
+            {
+                channelDefinitions = new ObservableCollection<IChannelDefinition>();
+                readonlyChannelDefinitions = new ReadOnlyObservableCollection<IChannelDefinition>(channelDefinitions);
+            }
+            channelDefinitions.Clear();
             foreach (IChannelDefinition channel in TileLayer.ChannelDefinitions)
             {
                 channelDefinitions.Add(channel);
             }
-            readonlyChannelDefinitions = new ReadOnlyObservableCollection<IChannelDefinition>(channelDefinitions);
         }
 
         protected TileLayer TileLayer

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -281,14 +283,18 @@ namespace Rendario.Applications.Perseus.Plugin.Services.Tests
         {
             var layer = new TileLayer(1, 1);
             ITileLayer view = Adapters.CreateAdapter(layer);
-            Assert.Empty(view.ChannelDefinitions);
+            ReadOnlyObservableCollection<IChannelDefinition> channels = view.ChannelDefinitions;
+            var changes = 0;
+            ((INotifyCollectionChanged)channels).CollectionChanged += (sender, e) => changes++;
+            Assert.Empty(channels);
 
             IChannelDefinition channel = view.CreateChannel(10, 200);
             view.AddChannel(channel);
             view.AddChannel(view.CreateChannel());
 
-            Assert.Equal(layer.ChannelDefinitions, view.ChannelDefinitions);
-            Assert.Same(channel, view.ChannelDefinitions[0]);
+            Assert.Equal(layer.ChannelDefinitions, channels);
+            Assert.Same(channel, channels[0]);
+            Assert.NotEqual(0, changes);
             Histogram histogram = ((ChannelDefinition)channel).Histogram;
             Assert.Equal((10, 200), (histogram.MinPixelIntensity, histogram.MaxPixelIntensity));
             Assert.Equal((10, 200), (channel.UserMinPixelIntensity, channel.UserMaxPixelIntensity));
@@ -296,7 +302,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services.Tests
             view.ClearChannels();
 
             Assert.Empty(layer.ChannelDefinitions);
-            Assert.Empty(view.ChannelDefinitions);
+            Assert.Empty(channels);
             Assert.Throws<ArgumentException>(() => view.AddChannel(new PluginChannel()));
         }
 
@@ -349,7 +355,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services.Tests
         }
 
         [Fact]
-        public void Lifecycle_ADeletedTileKeepsItsAdapterAndAResetMakesNewOnes()
+        public void Lifecycle_ADeletedTileLosesItsAdapterAndAResetMakesNewOnes()
         {
             var layer = new TileLayer(2, 1);
             ITileLayer view = Adapters.CreateAdapter(layer);
@@ -364,12 +370,12 @@ namespace Rendario.Applications.Perseus.Plugin.Services.Tests
 
             Assert.Equal(new object[] { deleted }, destroyed);
             Assert.Null(view.Tiles[0, 0]);
-            Assert.Same(deleted, Adapters.CreateAdapter(deletedTile));
+            Assert.NotSame(deleted, Adapters.CreateAdapter(deletedTile));
 
             layer.Tiles[1, 0].Acquired = true;
             application.ProjectWatcher.ResetTileLayer(layer);
 
-            Assert.Same(other, destroyed.Last());
+            Assert.Equal(new object[] { deleted, other }, destroyed);
             Assert.False(layer.Tiles[1, 0].Acquired);
             Assert.False(view.IsDestroyed);
             ITile renewed = view.Tiles[1, 0];
