@@ -6,20 +6,12 @@ using Rendario.Applications.Perseus.Plugin.Interfaces.Services;
 using Rendario.Applications.Perseus.Plugin.Services;
 using Rendario.Applications.SAL.SharedDataTypes;
 using Rendario.Applications.Perseus.Project;
-using Rendario.Applications.Perseus.Plugin.Services;
 using Rendario.Applications.Perseus.Plugin.Adapters;
 using perseusInterface=Rendario.Applications.Perseus.Plugin.Interfaces;
 using Rendario.Applications.Perseus.Base.Types;
 using Rendario.Applications.Perseus.Base.Interfaces;
 using Rendario.Applications.Perseus.Plugin.Interfaces;
 using Rendario.Applications.Perseus.Interfaces;
-using Rendario.Applications.Perseus.Plugin.Interfaces;
-using Rendario.Applications.Perseus.Plugin.Interfaces;
-using Rendario.Applications.Perseus.Base.Interfaces;
-using Rendario.Applications.Perseus.Base.Types;
-using Rendario.Applications.Perseus.Base.Interfaces;
-using Rendario.Applications.Perseus.Project;
-using Rendario.Applications.Perseus.Plugin.Interfaces.Services;
 
 
 

@@ -9,10 +9,7 @@ using System.Windows.Media;
 using Rendario.Applications.Perseus.Base.Types;
 using Rendario.Applications.Perseus.Base.Types.Conversions;
 using System.Drawing;
-using System.Windows.Media;
-using Rendario.Applications.Perseus.Project;
 using Rendario.Applications.Perseus.Plugin.Interfaces.Services;
-using Rendario.Applications.Perseus.Plugin.Interfaces;
 using Rendario.Applications.Perseus.Plugin.Services;
 
 
