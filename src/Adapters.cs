@@ -290,7 +290,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services
                 if (registeredLayers.ContainsKey(e.Layer))
                 {
                     LayerRecord layerRecord = registeredLayers[e.Layer];
-                    registeredLayers.Remove((Project.ILayer)e.Layer);
+                    registeredLayers.Remove(e.Layer);
                     layerRecord.Disable();
                 }
             }

@@ -92,8 +92,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services
             layers.Clear();
             foreach ( var layer in LayerGroup.Layers )
             {
-                var e = Adapters.CreateAdapter(layer);
-                layers.Add(e);
+                layers.Add(Adapters.CreateAdapter(layer));
             }
         }
     }

@@ -78,7 +78,6 @@ namespace Rendario.Applications.Perseus.Plugin.Services
                 TemplateRecord rec;
                 if ( !registeredTemplates.ContainsKey( template ) )
                 {
-                    var currentProject = application.ProjectManager.CurrentProject;
                     rec = new TemplateRecord();
                     rec.Template = template;
                     registeredTemplates.Add( template, rec );

@@ -150,8 +150,8 @@ namespace Rendario.Applications.Perseus.Plugin.Services
         public Angle ScanRotation
         {
             get { return TileLayer.ScanRotation.ToBase(); }
-            // The double cast first goes to a quantity angle, then to the layer's own angle type.
-            set { TileLayer.ScanRotation = (Feitype.Angle)(Common.Quantities.Angle)value.ToQuantity(); }
+            // The quantity angle is cast to the layer's own angle type.
+            set { TileLayer.ScanRotation = (Feitype.Angle)value.ToQuantity(); }
         }
 
         public double HorizontalOverlap
@@ -236,8 +236,7 @@ namespace Rendario.Applications.Perseus.Plugin.Services
         public IChannelDefinition CreateChannel(UInt16 minPixelIntensity, UInt16 maxPixelIntensity)
         {
             // The histogram range and the user range both start at the same minimum and maximum.
-            ChannelDefinition channel = new ChannelDefinition { Histogram = { MaxPixelIntensity = maxPixelIntensity, MinPixelIntensity = minPixelIntensity }, UserMinPixelIntensity = minPixelIntensity, UserMaxPixelIntensity = maxPixelIntensity };
-            return channel;
+            return new ChannelDefinition { Histogram = { MaxPixelIntensity = maxPixelIntensity, MinPixelIntensity = minPixelIntensity }, UserMinPixelIntensity = minPixelIntensity, UserMaxPixelIntensity = maxPixelIntensity };
         }
 
         /// <summary>
