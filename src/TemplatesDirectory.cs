@@ -161,13 +161,13 @@ namespace Rendario.Applications.Perseus.Plugin.Services
                         {
                             return null;
                         }
-                        var plugin = templateAdapterRef.Target as ITileSetTemplate;
-                        if ( plugin == null )
+                        var templateAdapter = templateAdapterRef.Target as ITileSetTemplate;
+                        if ( templateAdapter == null )
                         {
-                            plugin = CreateAdapter( template );
-                            templateAdapterRef.Target = plugin;
+                            templateAdapter = CreateAdapter( template );
+                            templateAdapterRef.Target = templateAdapter;
                         }
-                        return plugin;
+                        return templateAdapter;
                     }
                 }
             }
@@ -179,10 +179,10 @@ namespace Rendario.Applications.Perseus.Plugin.Services
             {
                 lock( syncObject )
                 {
-                    var plugin = templateAdapterRef.Target as ITileSetTemplate;
-                    if ( plugin != null )
+                    var templateAdapter = templateAdapterRef.Target as ITileSetTemplate;
+                    if ( templateAdapter != null )
                     {
-                        ( plugin as TemplateAdapter ).TemplateDestroyed();
+                        ( templateAdapter as TemplateAdapter ).TemplateDestroyed();
                     }
                 }
             }
