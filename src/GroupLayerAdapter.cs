@@ -83,8 +83,8 @@ namespace Rendario.Applications.Perseus.Plugin.Services
         
 
         /// <summary>
-        /// Clears and refills, so every child gets a fresh adapter on each refresh and observers
-        /// see a reset followed by one add per child.
+        /// Clears and refills with each child's cached adapter, so observers see a reset followed
+        /// by one add per child.
         /// </summary>
         private void RefreshLayers()
         {
